@@ -1,0 +1,93 @@
+using SeldaZa.WebApi.Models.Retail;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Web.Http;
+using NHibernate.Linq;
+using Clp = SeldaZa.Products;
+using Clc = SeldaZa.Common;
+using Newtonsoft.Json;
+
+namespace SeldaZa.WebApi.Controllers
+{
+    /// <summary>
+    /// Both actions share the action name "List" and are told apart by whether an id is given.
+    /// </summary>
+    public class ProductsController : ApiController
+    {
+        /// <summary>
+        /// Retrieves all visible products
+        /// </summary>
+        /// <returns>A queryable list of products</returns>
+        [Queryable]
+        [ActionName("List")]
+        public IQueryable<Product> GetAllProducts()
+        {
+            // VisibilityId 0 marks the products shoppers may see; the filter and projection stay
+            // an IQueryable so the [Queryable] filters, sorting and paging from the URL are added
+            // to the database query instead of running in memory.
+            var products = Clc.AbleContext.Current.Database.GetSession().Query<Clp.Product>().Where(product => product.VisibilityId == 0)
+                .Select(product => new Product
+                {
+                    Id = product.Id,
+                    Name = product.Name,
+                    MSRP = product.MSRP,
+                    Weight = product.Weight,
+                    Length = product.Length,
+                    Width = product.Width,
+                    Height = product.Height,
+                    Manufacturer = product.Manufacturer == null ? string.Empty : product.Manufacturer.Name,
+                    Sku = product.Sku,
+                    ModelNumber = product.ModelNumber,
+                    ImageUrl = product.ImageUrl,
+                    ImageAltText = product.ImageAltText,
+                    Summary = product.Summary,
+                    Description = product.Description,
+                    ExtendedDescription = product.ExtendedDescription
+                });
+
+            return products;
+        }
+
+        /// <summary>
+        /// Retrieves a visible product based on the product Id passed
+        /// </summary>
+        /// <returns>The product</returns>
+        [ActionName("List")]
+        public Product GetProductById(int id)
+        {
+            // Hidden products are filtered in the same query as the id, so a product that exists
+            // but is not visible gives no row and answers 404 exactly like a missing one.
+            var product = Clc.AbleContext.Current.Database.GetSession().Query<Clp.Product>()
+                .Where(product1 => product1.Id == id && product1.VisibilityId == 0)
+                .Select(product2 => new Product
+                {
+                    Id = product2.Id,
+                    Name = product2.Name,
+                    MSRP = product2.MSRP,
+                    Weight = product2.Weight,
+                    Length = product2.Length,
+                    Width = product2.Width,
+                    Height = product2.Height,
+                    Manufacturer = product2.Manufacturer == null ? string.Empty : product2.Manufacturer.Name,
+                    Sku = product2.Sku,
+                    ModelNumber = product2.ModelNumber,
+                    ImageUrl = product2.ImageUrl,
+                    ImageAltText = product2.ImageAltText,
+                    Summary = product2.Summary,
+                    Description = product2.Description,
+                    ExtendedDescription = product2.ExtendedDescription
+                }).FirstOrDefault();
+
+            if (product == null)
+            {
+                // Throwing HttpResponseException makes Web API send a plain 404 rather than a 200
+                // with a null body.
+                throw new HttpResponseException(HttpStatusCode.NotFound);
+            }
+
+            return product;
+        }
+    }
+}
