@@ -3,8 +3,6 @@ using System.Net.Http;
 using System.Web.Http;
 using SeldaZa.Catalog;
 using SeldaZa.Common;
-using SeldaZa.DomainModel;
-using SeldaZa.Extensions;
 using SeldaZa.Products;
 using SeldaZa.Stores;
 using NHibernate.Linq;

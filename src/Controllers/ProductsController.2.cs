@@ -75,7 +75,7 @@ namespace SeldaZa.WebApi.Controllers
             if (product1 == null)
             {
                 // The caller receives a 404 response instead of an empty 200 body.
-                throw new HttpResponseException(System.Net.HttpStatusCode.NotFound);
+                throw new HttpResponseException(new System.Net.Http.HttpResponseMessage(System.Net.HttpStatusCode.NotFound));
             }
             return product1;
         }

@@ -1,8 +1,6 @@
 using System.Linq;
 using System.Web;
 using System.Web.Http;
-using System.Web.Http.OData;
-using System.Web.Http.OData.Query;
 using NHibernate.Linq;
 using SeldaZa.Stores;
 using SeldaZa.Products;

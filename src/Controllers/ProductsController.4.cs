@@ -1,10 +1,6 @@
 using System.Linq;
 using System.Net.Http;
 using System.Web.Http;
-using System.Web.Http.OData;
-using SeldaZa.WebApi.Extensions;
-using SeldaZa.WebApi.Models.Catalog;
-using SeldaZa.WebApi.Models.Reporting;
 using CM = SeldaZa.Products;
 using SeldaZa.WebApi.Models.Retail;
 using SeldaZa.Catalog;
@@ -12,7 +8,6 @@ using SeldaZa.Common;
 using SeldaZa.Users;
 using SeldaZa.Reporting;
 using NHibernate.Linq;
-using SeldaZa.Utility;
 
 namespace SeldaZa.WebApi.Controllers
 {

@@ -14,7 +14,7 @@ namespace SeldaZa.WebApi.Controllers
     /// <summary>
     /// Both actions share the action name "List" and are told apart by whether an id is given.
     /// </summary>
-    public class ProductsController : ApiController
+    public partial class ProductsController : ApiController
     {
         /// <summary>
         /// Retrieves all visible products
@@ -84,7 +84,7 @@ namespace SeldaZa.WebApi.Controllers
             {
                 // Throwing HttpResponseException makes Web API send a plain 404 rather than a 200
                 // with a null body.
-                throw new HttpResponseException(HttpStatusCode.NotFound);
+                throw new HttpResponseException(new HttpResponseMessage(HttpStatusCode.NotFound));
             }
 
             return product;

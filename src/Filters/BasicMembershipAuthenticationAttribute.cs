@@ -26,7 +26,7 @@ namespace SeldaZa.WebApi.Filters
             }
             // Roles are looked up only after the password has been validated. They are then fixed
             // into the principal for this request.
-            string[] roles = Roles.Provider.GetRolesForUser(user);
+            string[] roles = System.Web.Security.Roles.Provider.GetRolesForUser(user);
             principal = new GenericPrincipal(new GenericIdentity(user), roles);
             return true;
         }

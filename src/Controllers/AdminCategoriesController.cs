@@ -9,7 +9,6 @@ using SeldaZa.WebApi.Models.Admin;
 using SeldaZa.Products;
 using SeldaZa.Catalog;
 using NHibernate.Linq;
-using SeldaZa.WebApi.Properties;
 
 
 namespace SeldaZa.WebApi.Controllers
