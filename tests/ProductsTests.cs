@@ -54,9 +54,9 @@ namespace SeldaZa.WebApi.Tests
         }
 
         [Fact]
-        public void Lists_visible_products_that_were_ordered_as_top_sellers()
+        public void Lists_visible_products_that_were_ordered_as_top_sellers_most_ordered_first()
         {
-            Assert.Equal(new[] { 1, 2 }, Site.Ids("api/products/topsellers").OrderBy(id => id));
+            Assert.Equal(new[] { 2, 1 }, Site.Ids("api/products/topsellers"));
         }
 
         [Fact]

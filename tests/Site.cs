@@ -39,6 +39,7 @@ namespace SeldaZa.WebApi.Tests
                     Insert(connection, "CatalogNode", new { CategoryId = node[0], CatalogNodeId = node[1], CatalogNodeTypeId = node[2] });
                 foreach (int id in new[] { 1, 2, 3 })
                     Insert(connection, "OrderItem", new { ProductId = id, Quantity = 1 });
+                Insert(connection, "OrderItem", new { ProductId = 2, Quantity = 3 });
                 // Views of product 3 as another type of page do not count.
                 foreach (var view in new[] { new[] { 1, 1 }, new[] { 2, 1 }, new[] { 2, 1 }, new[] { 2, 1 }, new[] { 1, 1 }, new[] { 3, 1 }, new[] { 3, 0 }, new[] { 3, 0 } })
                     Insert(connection, "PageView", new { CatalogNodeId = view[0], CatalogNodeTypeId = view[1] });

@@ -46,9 +46,10 @@ namespace SeldaZa.WebApi.Controllers
                     ImageAltText = x.product.ImageAltText,
                     Summary = x.product.Summary,
                     Description = x.product.Description,
-                    ExtendedDescription = x.product.ExtendedDescription,
-                    Quantity = x.orderItem.Quantity
+                    ExtendedDescription = x.product.ExtendedDescription
                 })
+                // One row per product, the most ordered quantity first.
+                .OrderByDescending(g => g.Sum(x => x.orderItem.Quantity))
                 .Select(g => new SeldaZa.WebApi.Models.Retail.Product()
                 {
                     Id = g.Key.Id,
