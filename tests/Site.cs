@@ -34,8 +34,8 @@ namespace SeldaZa.WebApi.Tests
                 Insert(connection, "Product", new { Id = 3, Name = "Prototype", VisibilityId = 1, IsFeatured = true, InventoryModeId = 1 });
                 Insert(connection, "Product", new { Id = 4, Name = "Rootthing" });
                 Insert(connection, "Product", new { Id = 5, Name = "Claw hammer" });
-                // Product 4 stands in the root category itself, 5 in a grandchild, 2 once more as another type.
-                foreach (var node in new[] { new[] { 2, 1, 1 }, new[] { 3, 2, 1 }, new[] { 2, 3, 1 }, new[] { 1, 4, 1 }, new[] { 4, 5, 1 }, new[] { 3, 2, 0 } })
+                // Product 4 stands in the root category itself, 5 in a grandchild, 2 and 4 once more as another type.
+                foreach (var node in new[] { new[] { 2, 1, 1 }, new[] { 3, 2, 1 }, new[] { 2, 3, 1 }, new[] { 1, 4, 1 }, new[] { 4, 5, 1 }, new[] { 3, 2, 0 }, new[] { 3, 4, 0 } })
                     Insert(connection, "CatalogNode", new { CategoryId = node[0], CatalogNodeId = node[1], CatalogNodeTypeId = node[2] });
                 foreach (int id in new[] { 1, 2, 3 })
                     Insert(connection, "OrderItem", new { ProductId = id, Quantity = 1 });

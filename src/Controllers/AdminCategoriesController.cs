@@ -97,9 +97,9 @@ namespace SeldaZa.WebApi.Controllers
             var categoryIds = from categories in session.Query<Category>()
                                where parentCategoryIds.Contains(categories.Id)
                                select categories.Id;
-            //select all the catalog nodeids for category id
+            //select all the product catalog nodeids for category id
             var catalogNodeIds = from catNodes in session.Query<CatalogNode>()
-                                 where categoryIds.Contains(catNodes.CategoryId)
+                                 where catNodes.CatalogNodeTypeId == (int)CatalogNodeType.Product && categoryIds.Contains(catNodes.CategoryId)
                                  select catNodes.CatalogNodeId;
 
             //fetch products with catalogNodeIds
