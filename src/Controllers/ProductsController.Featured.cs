@@ -51,7 +51,7 @@ namespace SeldaZa.WebApi.Controllers
         {
             // The same visibility and featured conditions apply here, so an existing product that
             // is hidden or not featured is treated exactly like a missing id.
-            var product1 = AbleContext.Current.Database.GetSession().Query<SeldaZa.Products.Product>()
+            var featuredProduct = AbleContext.Current.Database.GetSession().Query<SeldaZa.Products.Product>()
                 .Where(product => product.Id == id && product.VisibilityId == 0 && product.IsFeatured == true)
                 .Select(product => new Product() {
                     Id = product.Id,
@@ -72,12 +72,12 @@ namespace SeldaZa.WebApi.Controllers
                 })
                 .FirstOrDefault();
             // FirstOrDefault yields null when no row matches the id and both conditions.
-            if (product1 == null)
+            if (featuredProduct == null)
             {
                 // The caller receives a 404 response instead of an empty 200 body.
                 throw new HttpResponseException(new System.Net.Http.HttpResponseMessage(System.Net.HttpStatusCode.NotFound));
             }
-            return product1;
+            return featuredProduct;
         }
     }
 }

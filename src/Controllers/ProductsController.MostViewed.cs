@@ -70,15 +70,15 @@ namespace SeldaZa.WebApi.Controllers
             var groupByQueryOnNode = from pv in productsView
                             group new { pv } by new { pv.Id, pv.Name, pv.MSRP, pv.Weight , pv.Length, pv.Width, pv.Height, pv.Manufacturer, pv.Sku, pv.ModelNumber, pv.ImageUrl,
                             pv.ImageAltText, pv.Summary, pv.Description, pv.ExtendedDescription } into g
-                            select new { pv = g, ProductCount = g.Count() };
+                            select new { pv = g, ViewCount = g.Count() };
 
-            //Order by product count descending
+            //Order by view count descending
             var productsOrderedByViews = from pv in groupByQueryOnNode
-                                 orderby pv.ProductCount descending
+                                 orderby pv.ViewCount descending
                                          select pv;
 
             //Select product details.
-            var productName = from pv in productsOrderedByViews
+            var products = from pv in productsOrderedByViews
                               select new SeldaZa.WebApi.Models.Retail.Product()
                               {
                                   // The view count is used only for ordering and is not part of
@@ -103,7 +103,7 @@ namespace SeldaZa.WebApi.Controllers
             // Nothing has run against the database yet: the returned IQueryable is a deferred
             // query, and [Queryable] adds the caller's filter, sort and paging options before it
             // runs. A caller's $orderby overrides the view-count ranking.
-            return productName;
+            return products;
         }
     }
 }

@@ -19,11 +19,11 @@ namespace SeldaZa.WebApi.Controllers
         [Queryable]
         public IQueryable<SeldaZa.WebApi.Models.Retail.Product> GetPopularProducts()
         {
-            var s = AbleContext.Current.Database.GetSession();
+            var session = AbleContext.Current.Database.GetSession();
             // Both queries come from the same NHibernate session, so the join below can be
             // translated into one database query.
-            var productQuery = s.Query<SeldaZa.Products.Product>();
-            var orderItemQuery = s.Query<SeldaZa.Orders.OrderItem>();
+            var productQuery = session.Query<SeldaZa.Products.Product>();
+            var orderItemQuery = session.Query<SeldaZa.Orders.OrderItem>();
             
             // This is an inner join, so products with no order items never appear. Before grouping
             // there is one row per order item, and only products whose visibility is Public are

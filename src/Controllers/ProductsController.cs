@@ -59,35 +59,35 @@ namespace SeldaZa.WebApi.Controllers
         {
             // Hidden products are filtered in the same query as the id, so a product that exists
             // but is not visible gives no row and answers 404 exactly like a missing one.
-            var product = Clc.AbleContext.Current.Database.GetSession().Query<Clp.Product>()
-                .Where(product1 => product1.Id == id && product1.VisibilityId == 0)
-                .Select(product2 => new Product
+            var visibleProduct = Clc.AbleContext.Current.Database.GetSession().Query<Clp.Product>()
+                .Where(product => product.Id == id && product.VisibilityId == 0)
+                .Select(product => new Product
                 {
-                    Id = product2.Id,
-                    Name = product2.Name,
-                    MSRP = product2.MSRP,
-                    Weight = product2.Weight,
-                    Length = product2.Length,
-                    Width = product2.Width,
-                    Height = product2.Height,
-                    Manufacturer = product2.Manufacturer == null ? string.Empty : product2.Manufacturer.Name,
-                    Sku = product2.Sku,
-                    ModelNumber = product2.ModelNumber,
-                    ImageUrl = product2.ImageUrl,
-                    ImageAltText = product2.ImageAltText,
-                    Summary = product2.Summary,
-                    Description = product2.Description,
-                    ExtendedDescription = product2.ExtendedDescription
+                    Id = product.Id,
+                    Name = product.Name,
+                    MSRP = product.MSRP,
+                    Weight = product.Weight,
+                    Length = product.Length,
+                    Width = product.Width,
+                    Height = product.Height,
+                    Manufacturer = product.Manufacturer == null ? string.Empty : product.Manufacturer.Name,
+                    Sku = product.Sku,
+                    ModelNumber = product.ModelNumber,
+                    ImageUrl = product.ImageUrl,
+                    ImageAltText = product.ImageAltText,
+                    Summary = product.Summary,
+                    Description = product.Description,
+                    ExtendedDescription = product.ExtendedDescription
                 }).FirstOrDefault();
 
-            if (product == null)
+            if (visibleProduct == null)
             {
                 // Throwing HttpResponseException makes Web API send a plain 404 rather than a 200
                 // with a null body.
                 throw new HttpResponseException(new HttpResponseMessage(HttpStatusCode.NotFound));
             }
 
-            return product;
+            return visibleProduct;
         }
     }
 }
