@@ -40,10 +40,9 @@ namespace SeldaZa.WebApi
                         // formatter.
                         http.GlobalConfiguration.Configuration.Formatters.Insert(0, new JsonpFormatter());
                         mediaTypeFormatting.JsonMediaTypeFormatter jsonFormatter = http.GlobalConfiguration.Configuration.Formatters.JsonFormatter;
-                        StringEnumConverter se = new StringEnumConverter();
                         // Makes enums such as VisibilityType serialize as names instead of
                         // numbers.
-                        jsonFormatter.SerializerSettings.Converters.Add(se);
+                        jsonFormatter.SerializerSettings.Converters.Add(new StringEnumConverter());
 
                         //Register our routing
                         mvc.AreaRegistration.RegisterAllAreas();
