@@ -52,7 +52,7 @@ namespace SeldaZa.WebApi.Controllers
         }
 
         /// <summary>
-        /// Returns only a category whose id maches the id suppllied.
+        /// Returns only a category whose id matches the id supplied.
         /// </summary>
         /// <param name="id">Id of the category.</param>
         /// <returns>Category model for the category associated with the id.</returns>
