@@ -95,12 +95,12 @@ namespace SeldaZa.WebApi.Controllers
             // Contains calls into subqueries, so the whole chain runs as one database query when
             // the result is enumerated.
             var categoryIds = from categories in session.Query<Catalog.Category>() where parentCategoryIds.Contains(categories.Id) select categories.Id;
-            // Only catalog nodes with type id 1 are kept, and their node ids are matched against
+            // Only catalog nodes of the product type are kept, and their node ids are matched against
             // product ids. Nodes of any other type never contribute products.
-            var catalogNodeIds = session.Query<Catalog.CatalogNode>().Where(catNodes => catNodes.CatalogNodeTypeId == 1 && categoryIds.Contains(catNodes.CategoryId)).Select(catNodes => catNodes.CatalogNodeId);
+            var catalogNodeIds = session.Query<Catalog.CatalogNode>().Where(catNodes => catNodes.CatalogNodeTypeId == (int)CatalogNodeType.Product && categoryIds.Contains(catNodes.CategoryId)).Select(catNodes => catNodes.CatalogNodeId);
             // A product reachable through several child categories matches the Contains test once.
             // It therefore appears only once in the result.
-            var products = from product in session.Query<Products.Product>() where product.VisibilityId == 0 && catalogNodeIds.Contains(product.Id) select
+            var products = from product in session.Query<Products.Product>() where product.VisibilityId == CatalogVisibility.Public && catalogNodeIds.Contains(product.Id) select
                     new Product
                     {
                         Id = product.Id,

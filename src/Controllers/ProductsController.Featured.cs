@@ -19,9 +19,9 @@ namespace SeldaZa.WebApi.Controllers
         {
             // The filter and projection stay inside the query, so [Queryable] can apply client
             // query options ($filter, $orderby, $top) on top of it and NHibernate runs everything
-            // as one database query. Only products with VisibilityId 0 that are flagged featured
+            // as one database query. Only Public products that are flagged featured
             // are ever returned.
-            return AbleContext.Current.Database.GetSession().Query<SeldaZa.Products.Product>().Where(product => product.VisibilityId == 0 && product.IsFeatured == true).Select(product => new Product() {
+            return AbleContext.Current.Database.GetSession().Query<SeldaZa.Products.Product>().Where(product => product.VisibilityId == SeldaZa.Products.CatalogVisibility.Public && product.IsFeatured == true).Select(product => new Product() {
                 Id = product.Id,
                 Name = product.Name,
                 MSRP = product.MSRP,
@@ -52,7 +52,7 @@ namespace SeldaZa.WebApi.Controllers
             // The same visibility and featured conditions apply here, so an existing product that
             // is hidden or not featured is treated exactly like a missing id.
             var featuredProduct = AbleContext.Current.Database.GetSession().Query<SeldaZa.Products.Product>()
-                .Where(product => product.Id == id && product.VisibilityId == 0 && product.IsFeatured == true)
+                .Where(product => product.Id == id && product.VisibilityId == SeldaZa.Products.CatalogVisibility.Public && product.IsFeatured == true)
                 .Select(product => new Product() {
                     Id = product.Id,
                     Name = product.Name,

@@ -24,10 +24,10 @@ namespace SeldaZa.WebApi.Controllers
         [ActionName("List")]
         public IQueryable<Product> GetAllProducts()
         {
-            // VisibilityId 0 marks the products shoppers may see; the filter and projection stay
+            // CatalogVisibility.Public marks the products shoppers may see; the filter and projection stay
             // an IQueryable so the [Queryable] filters, sorting and paging from the URL are added
             // to the database query instead of running in memory.
-            var products = Clc.AbleContext.Current.Database.GetSession().Query<Clp.Product>().Where(product => product.VisibilityId == 0)
+            var products = Clc.AbleContext.Current.Database.GetSession().Query<Clp.Product>().Where(product => product.VisibilityId == Clp.CatalogVisibility.Public)
                 .Select(product => new Product
                 {
                     Id = product.Id,
@@ -60,7 +60,7 @@ namespace SeldaZa.WebApi.Controllers
             // Hidden products are filtered in the same query as the id, so a product that exists
             // but is not visible gives no row and answers 404 exactly like a missing one.
             var visibleProduct = Clc.AbleContext.Current.Database.GetSession().Query<Clp.Product>()
-                .Where(product => product.Id == id && product.VisibilityId == 0)
+                .Where(product => product.Id == id && product.VisibilityId == Clp.CatalogVisibility.Public)
                 .Select(product => new Product
                 {
                     Id = product.Id,
